@@ -1,0 +1,103 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+using System;
+
+/// <summary>
+/// Collects the added menu player panels and builds the in-game Player panels from them.
+/// </summary>
+public class playerselectionscriptv2 : MonoBehaviour {
+
+	public static playerselectionscriptv2 playersinfo;
+
+	public InputField nameField;
+	public string nametext;
+	public Toggle maleToggle;
+	
+	public GameObject PlayerButtonPrefab;
+	public Transform playerButtonPrefabParent;
+
+	public GameObject playerPanelInGame;
+	public GameObject playerPanelInGamePlaceHolder;
+
+	public int gamelevel;
+
+	public Toggle roundToggle;
+	public InputField roundinput;
+	public int roundamount;
+
+	public List<GameObject> playerObjects = new List<GameObject>();
+	public static List<string> playernames = new List<string>();
+	/// <summary>
+	/// Static, so it outlives this component. Start clears the lists but not this count.
+	/// </summary>
+	public static int playercount = 0;
+	public int counter = 1;
+	public static int Playeramount;
+	public GameObject startbutton;
+
+	public GameObject mainGameCanvas;
+	public GameObject mainMenuCanvas;
+
+	// is a list for drinkers containing all played
+	// drinkers savinginfo
+	public List<GameObject> MenuList = new List<GameObject>();
+
+
+	// Use this for initialization
+	void Start () {
+
+        playerObjects.Clear();
+        playernames.Clear();
+        // Caps the game at 30 frames per second.
+        UnityEngine.Application.targetFrameRate = 30;
+    }
+
+	public void addMenuItemsTolist(GameObject playerPanel)
+	{
+		MenuList.Add(playerPanel);
+	}
+
+	public void start2017()
+	{
+        // The activity indicator started here is not stopped in this method.
+        Handheld.StartActivityIndicator();
+		foreach(GameObject MP in MenuList)
+		{
+			GameObject New = (GameObject)Instantiate(playerPanelInGame);
+			New.transform.SetParent (playerPanelInGamePlaceHolder.transform, false);
+
+			string playernametemp = MP.GetComponent<MenuPlayerScript>().playersNameTextField.text;
+			// Throws on non-numeric text; AddDrinkerButton only replaces an empty age.
+			int ageTemp = Convert.ToInt32(MP.GetComponent<MenuPlayerScript>().ageField.text);
+			bool femaleTemp = MP.GetComponent<MenuPlayerScript>().isfemale;
+
+			// Players without a photo get the texture of the "zwervercrust" object, which must
+			// exist and be active.
+			if (MP.GetComponent<MenuPlayerScript>().playerPhoto.texture == null) {
+				New.GetComponent<Player>().playerPhoto.texture = GameObject.Find ("zwervercrust").GetComponent<RawImage> ().texture;
+			} else {
+				New.GetComponent<Player>().playerPhoto.texture = MP.GetComponent<MenuPlayerScript>().playerPhoto.texture;
+			}
+
+			New.GetComponent<Player>().playerName = playernametemp;
+			New.GetComponent<Player>().age = ageTemp;
+			New.GetComponent<Player>().female = femaleTemp;
+		}
+
+		Playeramount = MenuList.Count;
+
+		if (!GameObject.Find ("menucontroller").GetComponent<IapScript> ().boughtIapNoCommercials)
+		{
+			GameObject.Find ("menucontroller").GetComponent<Commercialscript> ().ShowAd (string.Empty);
+		}
+
+		mainMenuCanvas.SetActive (false);
+		mainGameCanvas.SetActive (true);
+
+		// The deck id must be set before startgame.
+		GameController gScript = GameObject.Find ("GameController").GetComponent<GameController> ();
+		gScript.setDeckId (gamelevel);
+		gScript.startgame ();
+    }
+}
