@@ -195,6 +195,12 @@ public class menuscript : MonoBehaviour {
 
     }
 
+	public void acceptEula()
+	{
+		PlayerPrefs.SetInt("readTheUEULA", 1);
+		eulapanel.SetActive(false);
+	}
+
 	public void resetPP() 
 	{
 		// Also deletes readTheUEULA, so the EULA shows again on the next launch.

@@ -77,8 +77,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            var c = (Component)Activator.CreateInstance(type, true);
-            c.gameObject = this;
+            var c = Cloner.Create(type, this);
             components.Add(c);
             Host.Awake(c);
             return c;
@@ -229,6 +228,24 @@ namespace UnityEngine
             return original is GameObject ? clone : (Object)map[original];
         }
 
+        /// <summary>A new component whose serialized strings start empty, as Unity's do.</summary>
+        internal static Component Create(Type type, GameObject owner)
+        {
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.gameObject = owner;
+            foreach (var f in Serialized(type))
+                if (f.FieldType == typeof(string) && f.GetValue(c) == null) f.SetValue(c, "");
+            return c;
+        }
+
+        static IEnumerable<FieldInfo> Serialized(Type type)
+        {
+            for (var t = type; t != null && !engineBases.Contains(t); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                        yield return f;
+        }
+
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map)
         {
             var go = new GameObject(source.name) { tag = source.tag, active = source.active };
@@ -237,8 +254,7 @@ namespace UnityEngine
             if (parent != null) go.transform.SetParent(parent, false);
             foreach (var c in source.components.Skip(1).Where(c => !c.destroyed))
             {
-                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
-                copy.gameObject = go;
+                var copy = Create(c.GetType(), go);
                 go.components.Add(copy);
                 map[c] = copy;
             }
@@ -250,10 +266,7 @@ namespace UnityEngine
         static void CopyFields(Component from, Component to, Dictionary<object, object> map)
         {
             if (from is Behaviour b) ((Behaviour)to).enabled = b.enabled;
-            for (var t = from.GetType(); t != null && !engineBases.Contains(t); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
-                        f.SetValue(to, Map(f.GetValue(from), map));
+            foreach (var f in Serialized(from.GetType())) f.SetValue(to, Map(f.GetValue(from), map));
         }
 
         static object Map(object value, Dictionary<object, object> map)
