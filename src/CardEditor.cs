@@ -66,7 +66,7 @@ public class CardEditor : MonoBehaviour
     {
         cardcounter = cardCounters;
     }
-    private void Start()
+    private void Awake()
     {
         // The editor survives scene loads, so the static counter and the current edit state carry
         // over between scenes.
@@ -445,6 +445,7 @@ public class CardEditor : MonoBehaviour
         xmldoc.Save(savecarddata);
         // The picture is deleted by the same hidden ".<name>.png" naming used when it was saved.
         File.Delete(Application.persistentDataPath + "/." + cardname + ".png");
+        updateDeckData(cardname, false);
 
         // The list is rebuilt from the saved file so the deleted card disappears from the view.
         LoadAllCustomCards();
@@ -544,6 +545,10 @@ public class CardEditor : MonoBehaviour
         // This runs after the counter has already been incremented, so newSaveMethod sees the new
         // card's number; calling it earlier would reuse the previous card's name.
         newSaveMethod();
+        if (!edit)
+        {
+            updateDeckData(picturenumber, true);
+        }
 
         // Save card text to language files
         bitch = new System.Collections.Generic.List<Languages>();
@@ -605,6 +610,30 @@ public class CardEditor : MonoBehaviour
         GameObject.Find("menucontroller").GetComponent<menuscript>().rescaleViewPort();
     }
 
+    /// <summary>
+    /// Puts the card into the deck belongsToDeckNumber in DeckData.xml, or takes it out of every deck.
+    /// </summary>
+    private void updateDeckData(string cardname, bool add)
+    {
+        XmlDocument deckdoc = new XmlDocument();
+        string path = GameDeckComposer.deckDataPath();
+        deckdoc.LoadXml(File.ReadAllText(path));
+        if (add)
+        {
+            XmlElement card = deckdoc.CreateElement("card");
+            card.InnerText = cardname;
+            deckdoc.SelectSingleNode("/decks/deck/ID[text()='" + belongsToDeckNumber + "']").NextSibling.NextSibling.AppendChild(card);
+        }
+        else
+        {
+            foreach (XmlNode card in deckdoc.SelectNodes("/decks/deck/*/card[text()='" + cardname + "']"))
+            {
+                card.ParentNode.RemoveChild(card);
+            }
+        }
+        deckdoc.Save(path);
+    }
+
     public void SavePlayerPrefsCardCounter()
     {
         Debug.Log(cardcounter);
@@ -633,7 +662,7 @@ public class CardEditor : MonoBehaviour
                 break;
             // The icon selector stores type 3 as "Minigame", so this case text must match that
             // spelling for the card to reopen as type 3.
-            case "MiniGame":
+            case "Minigame":
                 iconnumber = 3;
                 break;
             case "Status":
@@ -673,7 +702,7 @@ public class CardEditor : MonoBehaviour
             case "Give Away":
                 iconnumber = 2;
                 break;
-            case "MiniGame":
+            case "Minigame":
                 iconnumber = 3;
                 break;
             case "Status":

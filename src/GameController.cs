@@ -450,6 +450,7 @@ public class GameController : MonoBehaviour
         }
 
         Destroy(GameObject.Find("menucontroller"));
+        playerselectionscriptv2.playercount = 0;
         SceneManager.LoadScene("main_menu");
     }
 
@@ -499,7 +500,7 @@ public class GameController : MonoBehaviour
         SA_Singleton<AndroidCamera>.Instance.OnImagePicked -= OnImagePicked;
     }
 
-    public void addplayer() {
+    public void addplayer(GameObject panel) {
         GameObject newplayer = Instantiate(this.playerPanelInGame);
         newplayer.transform.SetParent(playerPanelInGamePlaceHolder.transform);
 
@@ -508,28 +509,31 @@ public class GameController : MonoBehaviour
         bool isfemale;
         RawImage playerphoto = null;
 
-        newplayername = gameObject.GetComponent<MenuPlayerScript>().playersNameTextField.text; ;
+        newplayername = panel.GetComponent<addmenuPlayerIngameScript>().playersNameTextField.text; ;
         // int.Parse throws FormatException on an empty or non-numeric age.
-        age = int.Parse(gameObject.GetComponent<MenuPlayerScript>().ageField.text);
-        isfemale = gameObject.GetComponent<MenuPlayerScript>().isfemale;
+        age = int.Parse(panel.GetComponent<addmenuPlayerIngameScript>().ageField.text);
+        isfemale = panel.GetComponent<addmenuPlayerIngameScript>().isfemale;
         // Without a picked photo, the texture of the "zwervercrust" RawImage is used as the
         // default picture.
-        if (gameObject.GetComponent<MenuPlayerScript>().playerPhoto.texture == null) {
+        if (panel.GetComponent<addmenuPlayerIngameScript>().playerPhoto.texture == null) {
             Texture texture = GameObject.Find("zwervercrust").GetComponent<RawImage>().texture;
 
             newplayer.GetComponent<Player>().playerPhoto.texture = texture;
         }
         else {
-            Texture texture = gameObject.GetComponent<MenuPlayerScript>().playerPhoto.texture;
+            Texture texture = panel.GetComponent<addmenuPlayerIngameScript>().playerPhoto.texture;
 
             newplayer.GetComponent<Player>().playerPhoto.texture = texture;
            
         }
-        playerphoto = gameObject.GetComponent<MenuPlayerScript>().playerPhoto;
+        playerphoto = panel.GetComponent<addmenuPlayerIngameScript>().playerPhoto;
 
         newplayer.GetComponent<Player>().playerName = newplayername;
         newplayer.GetComponent<Player>().age = age;
         newplayer.GetComponent<Player>().female = isfemale;
+        newplayer.GetComponent<Player>().assignVariables();
+        playerPanels.Add(newplayer);
+        playerselectionscriptv2.Playeramount++;
 
 
     }

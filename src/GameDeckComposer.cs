@@ -64,7 +64,7 @@ public class GameDeckComposer : MonoBehaviour
 
         XmlDocument xmldoc = new XmlDocument();
 
-        string path = Application.persistentDataPath + "/DeckData.xml";
+        string path = deckDataPath();
         if (File.Exists(path)) {
             xmldoc.LoadXml(File.ReadAllText(path));
 
@@ -90,12 +90,22 @@ public class GameDeckComposer : MonoBehaviour
             }
 
         } else {
-            // A missing DeckData.xml always throws here.
             throw new IOException("The File is Corrupted");
         }
         
     }
 
+
+    /// <summary>
+    /// DeckData.xml in the data folder, copied from the bundled DeckData resource on first use.
+    /// </summary>
+    public static string deckDataPath() {
+        string path = Application.persistentDataPath + "/DeckData.xml";
+        if (!File.Exists(path)) {
+            File.WriteAllText(path, ((TextAsset)Resources.Load("DeckData")).text);
+        }
+        return path;
+    }
 
     /// <summary>
     /// Fills the card's CardScript from /cards/&lt;cardid&gt; in saveCardData.xml. If several child

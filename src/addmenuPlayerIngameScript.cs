@@ -42,7 +42,7 @@ public class addmenuPlayerIngameScript : MonoBehaviour {
 
         //Increase number of players
         playerselectionscriptv2.playercount++;
-        // An empty age is written back as "0" before the panel is handed to the list.
+        // An empty age is written back as "0" before the panel is handed on.
         if(ageField.text.Equals(string.Empty))
         {
             ageField.text = "0";//default age
@@ -52,7 +52,7 @@ public class addmenuPlayerIngameScript : MonoBehaviour {
             isfemale = true;
         }
        
-        GameObject.Find("menucontroller").GetComponent<playerselectionscriptv2>().addMenuItemsTolist(this.gameObject);
+        GameObject.Find("GameController").GetComponent<GameController>().addplayer(this.gameObject);
         //Create new panel
         //Turn off add button and show new panel.        
         AddButton.SetActive(false);

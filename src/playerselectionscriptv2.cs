@@ -86,6 +86,7 @@ public class playerselectionscriptv2 : MonoBehaviour {
 		}
 
 		Playeramount = MenuList.Count;
+		roundamount = roundToggle.isOn ? Convert.ToInt32(roundinput.text) : 0;
 
 		if (!GameObject.Find ("menucontroller").GetComponent<IapScript> ().boughtIapNoCommercials)
 		{
