@@ -261,6 +261,27 @@ public static class Scenes
         Btn("SaveButton", step3, e, "saveCard");
         Btn("CloseButton", step3, e, "closeAddCardPanelStep3");
 
+        var online = editor.AddComponent<OnlineScript>();
+        online.OnlinePanel = e.onlinePanel = Obj("OnlinePanel", editor, false);
+        Btn("OnlineButton", editor, online, "opengetCards");
+        online.view = Obj("View", online.OnlinePanel).transform;
+        online.variableSetText = Label("SetInput", online.OnlinePanel);
+        online.NextSetButton = Btn("NextSetButton", online.OnlinePanel, online, "VariableSet").gameObject;
+        Btn("BackButton", online.OnlinePanel, online, "backOffline");
+        online.deckPrefab = Obj("OnlineDeck", prefabs);
+        var deck = online.deckPrefab.AddComponent<OnlineDeck>();
+        deck.deckNameText = Label("Name", online.deckPrefab);
+        deck.AmountOfCardsText = Label("Amount", online.deckPrefab);
+        online.cardPrefab = Card(prefabs, "OnlineCard");
+        var utility = online.cardPrefab.AddComponent<OnlineUtility>();
+        online.cardPrefab.AddComponent<Button>().onClick.AddPersistentListener(utility, "OpenUtility");
+        utility.picture = online.cardPrefab.transform.Find("ImageMask").gameObject;
+        utility.HeaderText = online.cardPrefab.transform.Find("HeaderPanel/Text").GetComponent<Text>();
+        utility.BodyText = online.cardPrefab.transform.Find("TextPanel/Text").GetComponent<Text>();
+        utility.util = Obj("UtilPanel", online.cardPrefab, false);
+        Btn("SaveButton", utility.util, utility, "saveCard");
+        Btn("EnlargeButton", utility.util, utility, "enlarge");
+
         e.cardPrefab = Card(prefabs, "EditorCard");
         Btn("EditButton", e.cardPrefab, e, "editcustomCard2018", e.cardPrefab.GetComponent<CardScript>());
         Btn("DeleteButton", e.cardPrefab, null, null).gameObject.AddComponent<DeleteCardButton>().editor = e;

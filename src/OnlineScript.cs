@@ -35,6 +35,7 @@ public class OnlineScript : MonoBehaviour
 		}
 
 		StartCoroutine (getDeckIterator ());
+		StartCoroutine (getcardsIterator (min, max));
 	}
 
 	private IEnumerator getDeckIterator(){
