@@ -52,8 +52,7 @@ namespace Stubs
         /// <summary>Drops every object and the engine's state, as a new start of the app does.</summary>
         public static void Reset()
         {
-            foreach (var go in GameObject.all) go.destroyed = true;
-            GameObject.all.Clear();
+            foreach (var go in GameObject.all.ToList()) DestroyNow(go);
             pendingDestroy.Clear(); coroutines.Clear(); keysDown.Clear(); keysHeld.Clear();
             pendingScene = null; Events.Clear(); Errors.Clear(); LastPopup = null; NextPicture = null;
             Time.time = 0;
