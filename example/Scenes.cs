@@ -53,7 +53,7 @@ public static class Scenes
         bar.progressButton.AddComponent<Image>();
         bar.progressButton.AddComponent<Button>();
         bar.progressButton.AddComponent<ProgresButtonScript>();
-        var zwerver = Obj("zwervercrust", canvas).AddComponent<RawImage>();
+        var zwerver = new GameObject("zwervercrust").AddComponent<RawImage>();
         zwerver.texture = new Texture2D(2, 2) { name = "default picture" };
 
         menu.eulapanel = Obj("EulaPanel", canvas, false);

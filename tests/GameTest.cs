@@ -64,14 +64,21 @@ public abstract class GameTest : IDisposable
         return Of<GameController>("GameController");
     }
 
-    /// <summary>Leaves only the stock card of the given type in the draw pile.</summary>
-    protected void OnlyCard(GameController game, string type) =>
-        game.GetComponent<GameDeckComposer>().cardlist.RemoveAll(c => c.GetComponent<CardScript>().Type != type);
+    /// <summary>Makes the draw pile the stock cards of the given types, in that order.</summary>
+    protected void Pile(GameController game, params string[] types)
+    {
+        var pile = game.GetComponent<GameDeckComposer>().cardlist;
+        pile.Clear();
+        foreach (var type in types)
+            pile.Add(GameObject.FindGameObjectsWithTag("Card").First(c => c.GetComponent<CardScript>().Type == type));
+    }
+
+    protected void Turn() => Do("click GameCanvas/PlayerPlaceholder/PlayerPanelInGame/ShakeButton", "click GameCanvas/CardPanel/NextButton");
 
     /// <summary>A PNG file whose pixels all differ, for the camera or gallery to return.</summary>
     protected string Picture(int width = 3, int height = 2)
     {
-        var png = PngBuilder.Create(width, height, false);
+        var png = PngBuilder.Create(width, height, true);
         for (int y = 0; y < height; y++)
             for (int x = 0; x < width; x++) png.SetPixel((byte)(40 * x), (byte)(90 * y), 200, x, y);
         var path = Path.Combine(data, "picked.png");

@@ -81,7 +81,7 @@ public static class CardServer
 
     static byte[] BlankPicture()
     {
-        var png = PngBuilder.Create(8, 8, false);
+        var png = PngBuilder.Create(8, 8, true);
         for (int y = 0; y < 8; y++)
             for (int x = 0; x < 8; x++) png.SetPixel(255, 255, 255, x, y);
         using var stream = new MemoryStream();
