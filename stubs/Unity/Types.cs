@@ -158,28 +158,24 @@ namespace UnityEngine
         public string text { get; internal set; }
     }
 
-    /// <summary>Reads the Resources folder copied beside the game's assembly.</summary>
+    /// <summary>Reads the Resources folder copied beside the game's assembly; names match in any case, as in Unity.</summary>
     public static class Resources
     {
-        static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
-
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path) => Load(path, typeof(TextAsset)) ?? Load(path, typeof(Sprite));
 
         static Object Load(string path, Type type)
         {
-            if (type == typeof(TextAsset))
-            {
-                var file = Path.Combine(Folder, path + ".xml");
-                return File.Exists(file) ? new TextAsset { name = path, text = File.ReadAllText(file) } : null;
-            }
-            var png = Path.Combine(Folder, path + ".png");
-            if (!File.Exists(png)) return null;
-            var texture = new Texture2D(1, 1) { name = path };
-            texture.LoadImage(File.ReadAllBytes(png));
-            return new Sprite { texture = texture, name = path };
+            var extension = type == typeof(TextAsset) ? ".xml" : ".png";
+            var file = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources"))
+                .FirstOrDefault(f => string.Equals(Path.GetFileName(f), path + extension, StringComparison.OrdinalIgnoreCase));
+            if (file == null) return null;
+            var name = Path.GetFileNameWithoutExtension(file);
+            if (type == typeof(TextAsset)) return new TextAsset { name = name, text = File.ReadAllText(file) };
+            var texture = new Texture2D(1, 1) { name = name };
+            texture.LoadImage(File.ReadAllBytes(file));
+            return new Sprite { texture = texture, name = name };
         }
-
     }
 
     /// <summary>Kept in a file in the data folder, so a restart keeps them.</summary>
