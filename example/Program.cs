@@ -112,7 +112,8 @@ public static class Game
         var text = new StringBuilder();
         void Walk(GameObject go, string path)
         {
-            if (!go.activeInHierarchy) return;
+            // The stock cards are the draw pile, not on the screen.
+            if (!go.activeInHierarchy || go.tag == "Card") return;
             var parts = new List<string>();
             var label = go.GetComponent<Text>();
             if (label != null && label.text != "") parts.Add("\"" + label.text.Replace("\n", " | ") + "\"");
