@@ -104,11 +104,7 @@ public static class Scenes
         var panel = Obj("PlayerPanel", prefabs);
         panel.tag = "MainMenuPlayer";
         var script = panel.AddComponent<MenuPlayerScript>();
-        script.playerPhoto = Obj("Photo", panel).AddComponent<RawImage>();
-        script.playerPhotoIcon = Obj("PhotoIcon", panel).AddComponent<Image>();
-        script.playersNameTextField = Obj("NameInput", panel).AddComponent<InputField>();
-        script.ageField = Obj("AgeInput", panel).AddComponent<InputField>();
-        script.genderToggle = Obj("FemaleToggle", panel).AddComponent<Toggle>();
+        (script.playerPhoto, script.playerPhotoIcon, script.playersNameTextField, script.ageField, script.genderToggle) = PlayerFields(panel);
         script.AddButton = Btn("AddButton", panel, script, "AddDrinkerButton").gameObject;
         Btn("PlayButton", panel, script, "OpenLevelSelectPanel");
         Btn("CameraButton", panel, script, "takepicture");
@@ -120,6 +116,12 @@ public static class Scenes
         script.LevelSelectPanelPrefab = levelPanel;
         return script;
     }
+
+    /// <summary>The photo, name, age and gender controls that both player prefabs hold.</summary>
+    static (RawImage, Image, InputField, InputField, Toggle) PlayerFields(GameObject panel) =>
+        (Obj("Photo", panel).AddComponent<RawImage>(), Obj("PhotoIcon", panel).AddComponent<Image>(),
+         Obj("NameInput", panel).AddComponent<InputField>(), Obj("AgeInput", panel).AddComponent<InputField>(),
+         Obj("FemaleToggle", panel).AddComponent<Toggle>());
 
     static GameController GameCanvas(GameObject prefabs, playerselectionscriptv2 selection)
     {
@@ -177,8 +179,7 @@ public static class Scenes
         Btn("BackButton", gc.GameOverPanel, gc, "BackToMainMenu");
         Btn("RateButton", gc.GameOverPanel, gc, "RateThisApp");
         gc.supportPanel = Obj("SupportPanel", canvas, false);
-        gc.beastmode = gc.supportPanel.AddComponent<AudioSource>();
-        gc.beastmode.clip = "beastmode";
+        gc.beastmode = Obj("beastmode", gc.supportPanel).AddComponent<AudioSource>();
         var helper = Obj("HelperPanel", canvas);
         Btn("OkButton", helper, helper.AddComponent<HelperScript>(), "HelperpanelPressed");
 
@@ -205,11 +206,7 @@ public static class Scenes
     {
         var panel = Obj("AddPlayerPanel", prefabs);
         var script = panel.AddComponent<addmenuPlayerIngameScript>();
-        script.playerPhoto = Obj("Photo", panel).AddComponent<RawImage>();
-        script.playerPhotoIcon = Obj("PhotoIcon", panel).AddComponent<Image>();
-        script.playersNameTextField = Obj("NameInput", panel).AddComponent<InputField>();
-        script.ageField = Obj("AgeInput", panel).AddComponent<InputField>();
-        script.genderToggle = Obj("FemaleToggle", panel).AddComponent<Toggle>();
+        (script.playerPhoto, script.playerPhotoIcon, script.playersNameTextField, script.ageField, script.genderToggle) = PlayerFields(panel);
         script.AddButton = Btn("AddButton", panel, script, "AddDrinkerButton").gameObject;
         Btn("TakePictureButton", panel, script, "takepicture");
         Btn("RotateButton", panel, script, "rotatePicture");

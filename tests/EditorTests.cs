@@ -138,6 +138,8 @@ public class EditorTests : GameTest
 
             Do("click DeckEditor/OnlinePanel/View/OnlineCard#3", "click DeckEditor/OnlinePanel/View/OnlineCard#3/UtilPanel/SaveButton");
             Assert.Equal("Succes: the card has been saved", Host.LastPopup);
+            Do("click DeckEditor/OnlinePanel/View/OnlineCard#3/UtilPanel/EnlargeButton");
+            Assert.Equal(Screen.width, Get<RectTransform>("OnlineCard").sizeDelta.x);
             Do("type DeckEditor/OnlinePanel/SetInput 2", "click DeckEditor/OnlinePanel/NextSetButton", "wait 0.1");
             Assert.Equal(11, Find("DeckEditor/OnlinePanel/View").transform.Cast<Transform>().Count(t => t.name == "OnlineCard(Clone)"));
             Do("click DeckEditor/OnlinePanel/BackButton");

@@ -22,11 +22,9 @@ namespace UnityEngine
     public struct Vector3
     {
         public float x, y, z;
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public override string ToString() => $"({x:0.0}, {y:0.0}, {z:0.0})";
     }
 
     public struct Rect
@@ -64,14 +62,12 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { RGB24 }
 
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { Resize(width, height); }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
 
         public bool LoadImage(byte[] data)
         {
@@ -121,8 +117,8 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderTextureFormat { Default, ARGB32 }
-    public enum RenderTextureReadWrite { Default, Linear, sRGB }
+    public enum RenderTextureFormat { Default }
+    public enum RenderTextureReadWrite { Linear }
 
     public class RenderTexture : Texture
     {
@@ -197,7 +193,7 @@ namespace UnityEngine
         public static void DeleteAll() => File.Delete(FilePath);
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, OSXPlayer, LinuxPlayer }
+    public enum RuntimePlatform { Android, IPhonePlayer, OSXPlayer }
 
     public static class Application
     {
@@ -221,7 +217,7 @@ namespace UnityEngine
         public static float time;
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { Escape }
 
     public class Input
     {
@@ -253,8 +249,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public string clip;
-        public void Play() => Host.Report("sound " + (clip ?? name));
+        public void Play() => Host.Report("sound " + name);
     }
 
     public class CanvasRenderer : Component { }
