@@ -28,7 +28,6 @@ public class EditorTests : GameTest
 
         Launch();
         ToMenu();
-        CardEditor.cardcounter = 0;
         Do("click Canvas/PlayerPanel/optionsPanel/DeckEditorButton");
         Assert.Equal("Rhymes", TextOf("DeckEditor/Viewport/EditorCard/HeaderPanel/Text"));
         Assert.Equal("Yellow", Get<Image>("DeckEditor/Viewport/EditorCard/BackgroundCard").sprite.name);
