@@ -61,17 +61,15 @@ public static class Game
             case "type":
                 var input = target.GetComponent<InputField>();
                 if (input == null) target.GetComponent<Text>().text = Rest(2);
-                else { input.text = Rest(2); input.onValueChanged.Invoke(input.text); }
+                else input.text = Rest(2);
                 break;
             case "toggle":
                 var toggle = target.GetComponent<Toggle>();
                 toggle.isOn = words[2] == "on";
-                toggle.onValueChanged.Invoke(toggle.isOn);
                 break;
             case "select":
                 var dropdown = target.GetComponent<Dropdown>();
                 dropdown.value = int.Parse(words[2]);
-                dropdown.onValueChanged.Invoke(dropdown.value);
                 break;
             case "key": Host.PressKey(Enum.Parse<KeyCode>(words[1])); break;
             case "hold":

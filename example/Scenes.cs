@@ -353,14 +353,3 @@ public static class Scenes
     static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 }
-
-/// <summary>The editor card prefab's delete button: deletes the card it sits on.</summary>
-public class DeleteCardButton : MonoBehaviour
-{
-    public CardEditor editor;
-
-    void Start()
-    {
-        GetComponent<Button>().onClick.AddListener(() => editor.deleteCard(transform.parent.GetComponent<CardScript>().pictureNumber));
-    }
-}

@@ -71,18 +71,19 @@ public class EditorTests : GameTest
     {
         ToMenu();
         CreateCard(3, 2, "Rhymes", "Rhyme on cat");
+        CreateCard(1, 0, "Spy", "Steal a glass unseen");
         Do("click DeckEditor/Viewport/EditorCard/EditButton");
         Assert.Equal("Rhymes", Get<InputField>("DeckEditor/AddCardPanel/TitleInput").text);
-        Assert.Equal("Rhyme on cat", Get<InputField>("DeckEditor/AddCardPanel/DetailInput").text);
+        Assert.Equal(("Rhymes", "Rhyme on cat"), (TextOf("DeckEditor/AddCardPanel/PreviewTitle"), TextOf("DeckEditor/AddCardPanel/PreviewDetail")));
         Assert.Equal("YellowNew", Get<Image>("DeckEditor/AddCardPanel/CardBackground").sprite.name);
         Assert.Equal("group", Get<Image>("DeckEditor/AddCardPanel/IconButton").sprite.name);
         Assert.Equal(3, Get<RawImage>("DeckEditor/AddCardPanel/Picture").texture.width);
         Do("type DeckEditor/AddCardPanel/TitleInput Poems", "click DeckEditor/AddCardPanel/NextButton", "click DeckEditor/Step3Panel/SaveButton");
         var cards = Xml("saveCardData.xml").SelectNodes("/cards/*");
-        Assert.Single(cards);
+        Assert.Equal(2, cards.Count);
         Assert.Equal(("Poems", "Minigame"), (cards[0].FirstChild.Attributes["Titel"].Value, cards[0].FirstChild.Attributes["icon"].Value));
         Assert.Equal("Poems", Xml("Languages.xml").SelectSingleNode("/languages/English/string[@name='CC1Head']").InnerText);
-        Assert.Equal(1, PlayerPrefs.GetInt("cardcounter"));
+        Assert.Equal(2, PlayerPrefs.GetInt("cardcounter"));
         Assert.Equal("Poems", TextOf("DeckEditor/Viewport/EditorCard/HeaderPanel/Text"));
     }
 

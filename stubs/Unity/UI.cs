@@ -24,21 +24,24 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
+        [SerializeField] string m_Text = "";
+        public string text { get => m_Text; set { if (m_Text == value) return; m_Text = value; onValueChanged.Invoke(value); } }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public class OnChangeEvent : UnityEvent<string> { }
     }
 
     public class Toggle : Selectable
     {
-        public bool isOn;
+        [SerializeField] bool m_IsOn;
+        public bool isOn { get => m_IsOn; set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
         public ToggleEvent onValueChanged = new ToggleEvent();
         public class ToggleEvent : UnityEvent<bool> { }
     }
 
     public class Dropdown : Selectable
     {
-        public int value;
+        [SerializeField] int m_Value;
+        public int value { get => m_Value; set { if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); } }
         public List<string> options = new List<string>();
         public DropdownEvent onValueChanged = new DropdownEvent();
         public class DropdownEvent : UnityEvent<int> { }
