@@ -60,6 +60,13 @@ namespace UnityEngine
             width = w; height = h;
             pixels = new Color32[w * h];
         }
+
+        internal void CopyScaled(Texture from)
+        {
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                    pixels[y * width + x] = from.pixels[y * from.height / height * from.width + x * from.width / width];
+        }
     }
 
     public enum TextureFormat { RGB24 }
@@ -108,13 +115,6 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-
-        internal void CopyScaled(Texture from)
-        {
-            for (int y = 0; y < height; y++)
-                for (int x = 0; x < width; x++)
-                    pixels[y * width + x] = from.pixels[y * from.height / height * from.width + x * from.width / width];
-        }
     }
 
     public enum RenderTextureFormat { Default }
@@ -136,9 +136,7 @@ namespace UnityEngine
     {
         public static void Blit(Texture source, RenderTexture dest)
         {
-            var scaled = new Texture2D(dest.width, dest.height);
-            scaled.CopyScaled(source);
-            dest.pixels = scaled.pixels;
+            dest.CopyScaled(source);
         }
     }
 
