@@ -437,12 +437,12 @@ public class CardEditor : MonoBehaviour
         string savecarddata = Application.persistentDataPath + "/saveCardData.xml";
         XmlTextReader reader2 = new XmlTextReader(savecarddata);
         reader2.XmlResolver = null;
-        doc.Load(reader2);
-        XmlNode node2 = xmldoc.SelectSingleNode("//cards/" + cardname.ToLower());
+        doc2.Load(reader2);
+        XmlNode node2 = doc2.SelectSingleNode("//cards/" + cardname.ToLower());
         XmlNode parent2 = node2.ParentNode;
         parent2.RemoveChild(node2);
         reader2.Close();
-        xmldoc.Save(savecarddata);
+        doc2.Save(savecarddata);
         // The picture is deleted by the same hidden ".<name>.png" naming used when it was saved.
         File.Delete(Application.persistentDataPath + "/." + cardname + ".png");
         updateDeckData(cardname, false);
@@ -532,6 +532,7 @@ public class CardEditor : MonoBehaviour
             RenderTexture.active = previous;
             RenderTexture.ReleaseTemporary(renderTexture);
             bytes = compre.EncodeToPNG();
+            Destroy(compre);
             // The leading dot makes the picture a hidden file; the name ".CC<n>.png" is what the
             // loader, the edit methods and deleteCard all rebuild independently.
             File.WriteAllBytes(Application.persistentDataPath + Path.DirectorySeparatorChar + "." + picturenumber + ".png", bytes);
@@ -588,14 +589,13 @@ public class CardEditor : MonoBehaviour
             XmlNodeList list = doc.SelectNodes("/languages/English/string[@name='" + picturenumber + "Head']");
             foreach (XmlNode node in list)
             {
-                // InnerXml parses the input as markup, so the title text is stored as XML content
-                // rather than plain text.
-                node.InnerXml = TitleInput.text;
+                // Stored as plain text, as a new card's entries are.
+                node.InnerText = TitleInput.text;
             }
             XmlNodeList list2 = doc.SelectNodes("/languages/English/string[@name='" + picturenumber + "']");
             foreach (XmlNode node in list2)
             {
-                node.InnerXml = DetailInput.text;
+                node.InnerText = DetailInput.text;
             }
         }
 

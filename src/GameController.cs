@@ -193,13 +193,13 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// roundcounter is 0 during the first pass. With roundamount 3, GameOver happens when it
-    /// reaches 4.
+    /// reaches 3, after the third round.
     /// </summary>
     public void NextRound() {
         playerturn = 0;
         roundcounter++;
         if (limitedrounds)
-            if (roundcounter > GameObject.FindGameObjectWithTag("GameController").GetComponent<playerselectionscriptv2>().roundamount) {
+            if (roundcounter >= GameObject.FindGameObjectWithTag("GameController").GetComponent<playerselectionscriptv2>().roundamount) {
                 GameOver();
                 // Returning here keeps next() from starting another turn behind the game-over
                 // panel.
@@ -510,8 +510,8 @@ public class GameController : MonoBehaviour
         RawImage playerphoto = null;
 
         newplayername = panel.GetComponent<addmenuPlayerIngameScript>().playersNameTextField.text; ;
-        // int.Parse throws FormatException on an empty or non-numeric age.
-        age = int.Parse(panel.GetComponent<addmenuPlayerIngameScript>().ageField.text);
+        // A non-numeric age counts as 0, the default age.
+        int.TryParse(panel.GetComponent<addmenuPlayerIngameScript>().ageField.text, out age);
         isfemale = panel.GetComponent<addmenuPlayerIngameScript>().isfemale;
         // Without a picked photo, the texture of the "zwervercrust" RawImage is used as the
         // default picture.

@@ -72,8 +72,7 @@ public class MenuPlayerScript : MonoBehaviour {
 
 		playerselectionscriptv2.playercount++;
 				
-		// Empty age becomes "0" because start2017 parses it with Convert.ToInt32, which throws on
-		// an empty string.
+		// Empty age becomes "0", the default age that start2017 also gives a non-numeric one.
 		if (ageField.text.Equals (string.Empty)) {
 			ageField.text = "0";
 		}
@@ -142,9 +141,11 @@ public class MenuPlayerScript : MonoBehaviour {
 		}
 
 
-		if (GameObject.Find ("levelSelectionPanel")) {
+		// Transform.Find also finds the panel when it has been hidden.
+		Transform levelSelectionPanel = GameObject.Find ("Canvas").transform.Find ("levelSelectionPanel");
+		if (levelSelectionPanel) {
 			
-			GameObject.Find ("levelSelectionPanel").SetActive (true);
+			levelSelectionPanel.gameObject.SetActive (true);
 		}else {
 			GameObject newPannel =Instantiate<GameObject>(LevelSelectPanelPrefab);
 			// Named so the Find above matches it next time.

@@ -47,7 +47,7 @@ public class OnlineScript : MonoBehaviour
 		yield return CardData;
 		string cardDataString = CardData.text;
 
-		Decks = cardDataString.Split (';');
+		Decks = cardDataString.Split (new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
 
 		foreach(string cardKey in Decks)
 			if(!cardKey.Equals(string.Empty))
@@ -87,7 +87,7 @@ public class OnlineScript : MonoBehaviour
 		string cardDataString = CardData.text;
 
 		//De en hierna een puntkomma worden gezien als split/scheiding in mijn string!
-		Cards = cardDataString.Split (';');
+		Cards = cardDataString.Split (new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
 
 
 		int counter = 0;
@@ -249,7 +249,8 @@ public class OnlineScript : MonoBehaviour
 	public void VariableSet()
 	{
 		//pakt de waarde en checked of hij valid is
-		int value = int.Parse(variableSetText.text);
+		int value;
+		int.TryParse(variableSetText.text, out value);
 
 		if(value != 0)
 		{

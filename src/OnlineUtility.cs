@@ -26,9 +26,9 @@ public class OnlineUtility : MonoBehaviour
 
     public void enlarge ()
     {
-        gameObject.transform.parent = null;
-        gameObject.GetComponent<RectTransform>().anchorMin = new Vector2(1, 0);
-        gameObject.GetComponent<RectTransform>().anchorMax = new Vector2(0, 1);
+        gameObject.transform.SetParent(gameObject.transform.root);
+        gameObject.GetComponent<RectTransform>().anchorMin = new Vector2(0, 0);
+        gameObject.GetComponent<RectTransform>().anchorMax = new Vector2(1, 1);
         gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
     }
 

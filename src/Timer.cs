@@ -20,7 +20,7 @@ public class Timer : MonoBehaviour {
 		var seconds = time % 60;//Use the euclidean division for the seconds.
 
 		//update the label value
-		string timeText = string.Format("{0:0}:{1:00}", Mathf.Floor(minutes), seconds);
+		string timeText = string.Format("{0:0}:{1:00}", Mathf.Floor(minutes), Mathf.Floor(seconds));
 		timer.text = "Play time = " + timeText;
 	}
 }

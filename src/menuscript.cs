@@ -69,6 +69,10 @@ public class menuscript : MonoBehaviour {
             }
             
         }
+        else
+        {
+            resettimer();
+        }
     }
 
     public void resettimer()

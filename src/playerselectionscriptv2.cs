@@ -68,8 +68,9 @@ public class playerselectionscriptv2 : MonoBehaviour {
 			New.transform.SetParent (playerPanelInGamePlaceHolder.transform, false);
 
 			string playernametemp = MP.GetComponent<MenuPlayerScript>().playersNameTextField.text;
-			// Throws on non-numeric text; AddDrinkerButton only replaces an empty age.
-			int ageTemp = Convert.ToInt32(MP.GetComponent<MenuPlayerScript>().ageField.text);
+			// Non-numeric text counts as 0, the default age that AddDrinkerButton gives an empty one.
+			int ageTemp;
+			int.TryParse(MP.GetComponent<MenuPlayerScript>().ageField.text, out ageTemp);
 			bool femaleTemp = MP.GetComponent<MenuPlayerScript>().isfemale;
 
 			// Players without a photo get the texture of the "zwervercrust" object, which must
@@ -86,7 +87,9 @@ public class playerselectionscriptv2 : MonoBehaviour {
 		}
 
 		Playeramount = MenuList.Count;
-		roundamount = roundToggle.isOn ? Convert.ToInt32(roundinput.text) : 0;
+		// Rounds off, or no number typed, leaves 0: unlimited rounds.
+		roundamount = 0;
+		if (roundToggle.isOn) int.TryParse(roundinput.text, out roundamount);
 
 		if (!GameObject.Find ("menucontroller").GetComponent<IapScript> ().boughtIapNoCommercials)
 		{

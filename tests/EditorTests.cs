@@ -78,13 +78,18 @@ public class EditorTests : GameTest
         Assert.Equal("YellowNew", Get<Image>("DeckEditor/AddCardPanel/CardBackground").sprite.name);
         Assert.Equal("group", Get<Image>("DeckEditor/AddCardPanel/IconButton").sprite.name);
         Assert.Equal(3, Get<RawImage>("DeckEditor/AddCardPanel/Picture").texture.width);
-        Do("type DeckEditor/AddCardPanel/TitleInput Poems", "click DeckEditor/AddCardPanel/NextButton", "click DeckEditor/Step3Panel/SaveButton");
+        Do("type DeckEditor/AddCardPanel/TitleInput Poems & <songs>", "click DeckEditor/AddCardPanel/NextButton", "click DeckEditor/Step3Panel/SaveButton");
         var cards = Xml("saveCardData.xml").SelectNodes("/cards/*");
         Assert.Equal(2, cards.Count);
-        Assert.Equal(("Poems", "Minigame"), (cards[0].FirstChild.Attributes["Titel"].Value, cards[0].FirstChild.Attributes["icon"].Value));
-        Assert.Equal("Poems", Xml("Languages.xml").SelectSingleNode("/languages/English/string[@name='CC1Head']").InnerText);
+        Assert.Equal(("Poems & <songs>", "Minigame"), (cards[0].FirstChild.Attributes["Titel"].Value, cards[0].FirstChild.Attributes["icon"].Value));
+        Assert.Equal("Poems & <songs>", Xml("Languages.xml").SelectSingleNode("/languages/English/string[@name='CC1Head']").InnerText);
         Assert.Equal(2, PlayerPrefs.GetInt("cardcounter"));
-        Assert.Equal("Poems", TextOf("DeckEditor/Viewport/EditorCard/HeaderPanel/Text"));
+        Assert.Equal("Poems & <songs>", TextOf("DeckEditor/Viewport/EditorCard/HeaderPanel/Text"));
+
+        var editor = Of<CardEditor>("DeckEditor");
+        var text = new GameObject("Text").AddComponent<Languagecomponent>();
+        editor.editcustomCard(Get<CardScript>("DeckEditor/Viewport/EditorCard"), text, text);
+        Assert.Equal(3, editor.iconnumber);
     }
 
     [Fact]
@@ -139,7 +144,8 @@ public class EditorTests : GameTest
             Do("click DeckEditor/OnlinePanel/View/OnlineCard#3", "click DeckEditor/OnlinePanel/View/OnlineCard#3/UtilPanel/SaveButton");
             Assert.Equal("Succes: the card has been saved", Host.LastPopup);
             Do("click DeckEditor/OnlinePanel/View/OnlineCard#3/UtilPanel/EnlargeButton");
-            Assert.Equal(Screen.width, Get<RectTransform>("OnlineCard").sizeDelta.x);
+            var enlarged = Get<RectTransform>("DeckEditor/OnlineCard");
+            Assert.Equal((0f, 1f, Screen.width), (enlarged.anchorMin.x, enlarged.anchorMax.x, enlarged.sizeDelta.x));
             Do("type DeckEditor/OnlinePanel/SetInput 2", "click DeckEditor/OnlinePanel/NextSetButton", "wait 0.1");
             Assert.Equal(11, Find("DeckEditor/OnlinePanel/View").transform.Cast<Transform>().Count(t => t.name == "OnlineCard(Clone)"));
             Do("click DeckEditor/OnlinePanel/BackButton");

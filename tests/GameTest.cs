@@ -51,7 +51,7 @@ public abstract class GameTest : IDisposable
         if (Find("Canvas/EulaPanel") != null) Do("click Canvas/EulaPanel/AcceptButton");
     }
 
-    /// <summary>Two players, Ann (typed and added) and Bob (typed, then Play), in a game of the given rounds.</summary>
+    /// <summary>Two players, Ann (typed and added) and Bob (typed with an age that is no number, then Play), in a game of the given rounds.</summary>
     protected GameController StartGame(int rounds = 0)
     {
         ToMenu();
@@ -59,7 +59,7 @@ public abstract class GameTest : IDisposable
             Do("click Canvas/PlayerPanel/optionsPanel/SettingsButton", "toggle Canvas/ExtraPanel/RoundToggle on",
                "type Canvas/ExtraPanel/RoundInput " + rounds, "click Canvas/ExtraPanel/CloseButton");
         Do("type Canvas/PlayerPanel/NameInput Ann", "type Canvas/PlayerPanel/AgeInput 25", "toggle Canvas/PlayerPanel/FemaleToggle on",
-           "click Canvas/PlayerPanel/AddButton", "type Canvas/PlayerPanel/NameInput Bob", "click Canvas/PlayerPanel/PlayButton",
+           "click Canvas/PlayerPanel/AddButton", "type Canvas/PlayerPanel/NameInput Bob", "type Canvas/PlayerPanel/AgeInput none", "click Canvas/PlayerPanel/PlayButton",
            "click Canvas/levelSelectionPanel/StartButton");
         return Of<GameController>("GameController");
     }

@@ -51,7 +51,7 @@ public class MenuTests : GameTest
         Assert.Null(Find("Canvas/IAPPanel"));
         Do("hold Escape 0.5");
         Assert.Null(Find("Canvas/ExitPanel"));
-        Do("hold Escape 0.6");
+        Do("hold Escape 1.1");
         Do("click Canvas/ExitPanel/NoButton");
         Assert.Null(Find("Canvas/ExitPanel"));
         Do("hold Escape 1.1", "click Canvas/ExitPanel/YesButton");

@@ -9,7 +9,7 @@ public class PlayTests : GameTest
     [Fact]
     public void ShakerShowsTheDrawnCardAndPassesTheTurnUntilTheRoundLimit()
     {
-        var game = StartGame(1);
+        var game = StartGame(2);
         var pile = game.GetComponent<GameDeckComposer>().cardlist;
         Assert.Equal(5, pile.Count);
         Do("click GameCanvas/PlayerPlaceholder/PlayerPanelInGame/ShakeButton");
@@ -117,7 +117,7 @@ public class PlayTests : GameTest
         var game = StartGame();
         Do("click GameCanvas/AddPlayerButton", "click GameCanvas/Canvas/AddPlayerPanel/AddButton");
         Assert.Equal("Error: Please provide the player name", Host.LastPopup);
-        Do("type GameCanvas/Canvas/AddPlayerPanel/NameInput Cid", "photo " + Picture(5, 4),
+        Do("type GameCanvas/Canvas/AddPlayerPanel/NameInput Cid", "type GameCanvas/Canvas/AddPlayerPanel/AgeInput old", "photo " + Picture(5, 4),
            "click GameCanvas/Canvas/AddPlayerPanel/TakePictureButton", "click GameCanvas/Canvas/AddPlayerPanel/RotateButton",
            "click GameCanvas/Canvas/AddPlayerPanel/AddButton");
         Assert.Equal("", Get<InputField>("GameCanvas/Canvas/AddPlayerPanel/NameInput").text);

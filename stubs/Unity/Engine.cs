@@ -180,6 +180,7 @@ namespace UnityEngine
             parentTransform.children.Insert(0, this);
         }
         public int childCount => children.Count;
+        public Transform root => parentTransform == null ? this : parentTransform.root;
         // A copy, so the children can be destroyed or moved while they are walked.
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Transform Find(string path)

@@ -186,7 +186,8 @@ namespace Stubs
                 c.gameObject.components.Remove(c);
                 return;
             }
-            var go = (GameObject)obj;
+            // A texture or other asset is only marked, so it compares equal to null from then on.
+            if (!(obj is GameObject go)) { obj.destroyed = true; return; }
             if (go.destroyed) return;
             foreach (Transform child in go.transform) DestroyNow(child.gameObject);
             go.transform.parent?.children.Remove(go.transform);
