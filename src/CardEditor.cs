@@ -54,7 +54,7 @@ public class CardEditor : MonoBehaviour
     public int levelnumber;
     public string iconstring;
     public Toggle proToggle;
-    public System.Collections.Generic.List<Languages> bitch = new System.Collections.Generic.List<Languages>();
+    public System.Collections.Generic.List<Languages> translations = new System.Collections.Generic.List<Languages>();
     public int levelNumber = 1;
     public int iconnumber = 1;
 
@@ -552,7 +552,7 @@ public class CardEditor : MonoBehaviour
         }
 
         // Save card text to language files
-        bitch = new System.Collections.Generic.List<Languages>();
+        translations = new System.Collections.Generic.List<Languages>();
         XmlDocument doc = new XmlDocument();
         doc.XmlResolver = null;
 

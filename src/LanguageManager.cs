@@ -14,7 +14,7 @@ public class LanguageManager : MonoBehaviour {
     private XmlDocument xmldoc;
 
     public string sublanguage = "English";
-    public List<Languages> bitch = new List<Languages>();
+    public List<Languages> translations = new List<Languages>();
     private TextAsset textAsset;
     private bool firstload;
 
@@ -45,7 +45,7 @@ public class LanguageManager : MonoBehaviour {
     }
 
     public void changelanguage() {
-        bitch = new List<Languages>();
+        translations = new List<Languages>();
         // On first load, xmldoc was never created, so the bundled text is parsed directly.
         if (firstload) {
             xmldoc = new XmlDocument();
@@ -63,7 +63,7 @@ public class LanguageManager : MonoBehaviour {
                 language.key = attribute;
                 language.text = texttodisplay;
 
-                this.bitch.Add(language);
+                this.translations.Add(language);
 
 
             }

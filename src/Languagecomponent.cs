@@ -28,7 +28,7 @@ public class Languagecomponent : MonoBehaviour {
             GameObject menucontrollerObject = GameObject.Find("menucontroller");
             lg = menucontrollerObject.GetComponent<LanguageManager>();
             lg.init();
-            foreach (Languages item in lg.bitch) {
+            foreach (Languages item in lg.translations) {
                 if (item.key == tag) {
                     this.objectname = item.text;
                     try {
