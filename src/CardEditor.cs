@@ -299,7 +299,7 @@ public class CardEditor : MonoBehaviour
         }
     }
 
-    private void newSaveMethod()
+    private void saveCardEntry()
     {
         // On first use the data file is seeded from the bundled saveCardData resource so that a
         // cards root element exists before new cards are appended.
@@ -505,7 +505,7 @@ public class CardEditor : MonoBehaviour
         }
         else {
             // The counter is bumped and persisted before the picture is written, so the new card's
-            // number and its file name ".CC<n>.png" come from the same value that newSaveMethod
+            // number and its file name ".CC<n>.png" come from the same value that saveCardEntry
             // and the language entries use next.
             cardcounter++;
             SavePlayerPrefsCardCounter();
@@ -524,15 +524,15 @@ public class CardEditor : MonoBehaviour
             Graphics.Blit(texture2D, renderTexture);
             RenderTexture previous = RenderTexture.active;
             RenderTexture.active = renderTexture;
-            Texture2D compre = new Texture2D(texture2D.width, texture2D.height);
-            compre.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0);
-            compre.Apply();
+            Texture2D readableTexture = new Texture2D(texture2D.width, texture2D.height);
+            readableTexture.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0);
+            readableTexture.Apply();
             // The previous active render target is restored before the temporary one is released,
             // so other rendering is not left pointing at a freed texture.
             RenderTexture.active = previous;
             RenderTexture.ReleaseTemporary(renderTexture);
-            bytes = compre.EncodeToPNG();
-            Destroy(compre);
+            bytes = readableTexture.EncodeToPNG();
+            Destroy(readableTexture);
             // The leading dot makes the picture a hidden file; the name ".CC<n>.png" is what the
             // loader, the edit methods and deleteCard all rebuild independently.
             File.WriteAllBytes(Application.persistentDataPath + Path.DirectorySeparatorChar + "." + picturenumber + ".png", bytes);
@@ -543,9 +543,9 @@ public class CardEditor : MonoBehaviour
             return;
         }
 
-        // This runs after the counter has already been incremented, so newSaveMethod sees the new
+        // This runs after the counter has already been incremented, so saveCardEntry sees the new
         // card's number; calling it earlier would reuse the previous card's name.
-        newSaveMethod();
+        saveCardEntry();
         if (!edit)
         {
             updateDeckData(picturenumber, true);

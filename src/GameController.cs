@@ -73,7 +73,7 @@ public class GameController : MonoBehaviour
     private Sprite CardBlue;
     private Sprite CardYellow;
     private Sprite CardRed;
-    private Sprite CardRE;
+    private Sprite CardExtreme;
     private int midgamecommercialcounter;
     public AudioSource beastmode;
     public GameObject addPlayerIngamePrefab;
@@ -97,7 +97,7 @@ public class GameController : MonoBehaviour
         CardBlue = Resources.Load<Sprite>("BlueNew");
         CardYellow = Resources.Load<Sprite>("YellowNew");
         CardRed = Resources.Load<Sprite>("RedNew");
-        CardRE = Resources.Load<Sprite>("Extreme");
+        CardExtreme = Resources.Load<Sprite>("Extreme");
 
             gameDeckComposer.getCardsFromDeck(this.deckID);
 
@@ -321,7 +321,7 @@ public class GameController : MonoBehaviour
                     cardbody.sprite = CardRed;
                     break;
                 case 5:
-                    cardbody.sprite = CardRE;
+                    cardbody.sprite = CardExtreme;
                     break;
 
             }

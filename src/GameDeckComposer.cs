@@ -133,11 +133,11 @@ public class GameDeckComposer : MonoBehaviour
             if (File.Exists(path)) {
                 xmldoc.LoadXml(File.ReadAllText(path));
 
-                XmlNodeList starshipAttributes = xmldoc.SelectNodes("/cards/" + cardid);
+                XmlNodeList cardNodes = xmldoc.SelectNodes("/cards/" + cardid);
 
-                foreach (XmlNode starShip in starshipAttributes) {
-                    if (starShip.HasChildNodes) {
-                        foreach (XmlNode item in starShip.ChildNodes) {
+                foreach (XmlNode cardNode in cardNodes) {
+                    if (cardNode.HasChildNodes) {
+                        foreach (XmlNode item in cardNode.ChildNodes) {
 
 
                             languageVariable = item.Attributes["languagevariable"].Value;
@@ -197,11 +197,11 @@ public class GameDeckComposer : MonoBehaviour
                         
                         var bytes = File.ReadAllBytes(Application.persistentDataPath + "/." + picturenumber + ".png");
                         // LoadImage resizes this 1x1 texture to the decoded image's size.
-                        Texture2D text = new Texture2D(1, 1);
-                        text.LoadImage(bytes);
-                        Rect rect = new Rect(0, 0, text.width, text.height);
+                        Texture2D texture = new Texture2D(1, 1);
+                        texture.LoadImage(bytes);
+                        Rect rect = new Rect(0, 0, texture.width, texture.height);
                         // Centre pivot at 100 pixels per unit.
-                        card.GetComponent<Image>().sprite = Sprite.Create(text, rect, new Vector2(0.5f, 0.5f), 100.0f);
+                        card.GetComponent<Image>().sprite = Sprite.Create(texture, rect, new Vector2(0.5f, 0.5f), 100.0f);
                     }
                     else {
                         AndroidMessage.Create("Error", "File not found");

@@ -32,11 +32,11 @@ public class LanguageManager : MonoBehaviour {
             }
         }
         else {
-            FileStream texturepath = File.Create(Application.persistentDataPath + "/Languages.xml");
+            FileStream file = File.Create(Application.persistentDataPath + "/Languages.xml");
 
             this.textAsset = Resources.Load("Languages") as TextAsset;
             // The handle from File.Create must be closed before WriteAllText opens the same file.
-            texturepath.Close();
+            file.Close();
             File.WriteAllText(Application.persistentDataPath + "/Languages.xml", textAsset.text);
             this.firstload = true;
 

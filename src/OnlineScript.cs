@@ -16,7 +16,7 @@ public class OnlineScript : MonoBehaviour
 
 	int min = 1;
 	int max = 9;
-	private int testCOunter = 1;
+	private int imageCounter = 1;
 
 	public void opengetCards(){
 		min = 1;
@@ -43,16 +43,16 @@ public class OnlineScript : MonoBehaviour
 		int counter = 0;
 		//hier wordt het bestand gehaalt uit de database
 		string posturl = "http://cardserver.example/php/DG/getDecks.php";
-		WWW CardData = new WWW (posturl);
-		yield return CardData;
-		string cardDataString = CardData.text;
+		WWW deckData = new WWW (posturl);
+		yield return deckData;
+		string deckDataString = deckData.text;
 
-		Decks = cardDataString.Split (new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
+		Decks = deckDataString.Split (new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
 
-		foreach(string cardKey in Decks)
-			if(!cardKey.Equals(string.Empty))
+		foreach(string deckKey in Decks)
+			if(!deckKey.Equals(string.Empty))
 			{
-				CreateDeck(cardKey,counter);
+				CreateDeck(deckKey,counter);
 				counter++;
 			}
 	}
@@ -61,11 +61,11 @@ public class OnlineScript : MonoBehaviour
 	{
 
 		//ik haal hier het prefab op en zet de view vast naar een quote hiervan
-		GameObject currentCard = Instantiate(deckPrefab);
-		currentCard.transform.SetParent(view, false);
+		GameObject currentDeck = Instantiate(deckPrefab);
+		currentDeck.transform.SetParent(view, false);
 
 		//hier zet hij de text on is shower
-		OnlineDeck deckscript = currentCard.GetComponent<OnlineDeck> ();
+		OnlineDeck deckscript = currentDeck.GetComponent<OnlineDeck> ();
 
 		deckscript.deckname = GetDataValue(Decks[counter],"Name:");
 		deckscript.id = System.Convert.ToInt32(GetDataValue(Decks[counter],"Deck_ID:"));
@@ -236,7 +236,7 @@ public class OnlineScript : MonoBehaviour
 				yield return www; // Wait for the WWW new download to finish
 		www.LoadImageIntoTexture(tex);
 
-		testCOunter++;
+		imageCounter++;
 
 			
 				t.GetComponent<RawImage>().texture = tex;

@@ -51,7 +51,7 @@ public class OnlineUtility : MonoBehaviour
         Debug.Log("CC save " + cccount);
         cccount++; //hiermee pakt hij gelijk het volgende object op masr is niet opgeslagen in playerprefs!
 
-        CardScript tels = gameObject.GetComponent<CardScript>();
+        CardScript cardScript = gameObject.GetComponent<CardScript>();
 
         if (File.Exists(Application.persistentDataPath + "/saveCardData.xml"))
         {
@@ -65,51 +65,51 @@ public class OnlineUtility : MonoBehaviour
         else {
 
             FileStream fileNew = File.Create(Application.persistentDataPath + "/saveCardData.xml");
-            var test = (TextAsset)Resources.Load("saveCardData");
+            var xmlfile = (TextAsset)Resources.Load("saveCardData");
             fileNew.Close();
 
-            File.WriteAllText((Application.persistentDataPath + "/saveCardData.xml"), test.text);
+            File.WriteAllText((Application.persistentDataPath + "/saveCardData.xml"), xmlfile.text);
             xmldoc = new XmlDocument();
             xmldoc.XmlResolver = null;
 
             xmldoc.LoadXml(File.ReadAllText(Application.persistentDataPath + "/saveCardData.xml"));
         }
 
-        string testing = "CC" + cccount;
+        string cardName = "CC" + cccount;
 
-        var sections = xmldoc.DocumentElement;
-        XmlElement sectionSupp = xmldoc.CreateElement("cc" + cccount);
-        XmlElement stringSupp = xmldoc.CreateElement("string");
-        stringSupp.SetAttribute("level", "" + tels.CardLevel);
+        var root = xmldoc.DocumentElement;
+        XmlElement card = xmldoc.CreateElement("cc" + cccount);
+        XmlElement element1 = xmldoc.CreateElement("string");
+        element1.SetAttribute("level", "" + cardScript.CardLevel);
 
         //save the location of the picture
         string namePath = "CC" + cccount;
-        stringSupp.SetAttribute("picture", namePath);
-        stringSupp.SetAttribute("icon", tels.Type);
+        element1.SetAttribute("picture", namePath);
+        element1.SetAttribute("icon", cardScript.Type);
 
         //language + next
-        stringSupp.SetAttribute("languagevariable", testing);
-        stringSupp.SetAttribute("id", cccount.ToString());
-        stringSupp.SetAttribute("isPro", tels.pro.ToString());
-        stringSupp.SetAttribute("Playertext", tels.showertext);
-        stringSupp.SetAttribute("DrinkingAmount", tels.DrinkingAmount.ToString());
-        stringSupp.SetAttribute("SmTime", tels.smTime.ToString());
-        stringSupp.SetAttribute("SmFailure", tels.smFailure);
-        stringSupp.SetAttribute("SmSucces", tels.smSucces);
-        stringSupp.SetAttribute("isUploaded", false.ToString().ToLower());
-        stringSupp.SetAttribute("Titel", tels.titel);
-        stringSupp.SetAttribute("DetailText", tels.detail);
+        element1.SetAttribute("languagevariable", cardName);
+        element1.SetAttribute("id", cccount.ToString());
+        element1.SetAttribute("isPro", cardScript.pro.ToString());
+        element1.SetAttribute("Playertext", cardScript.showertext);
+        element1.SetAttribute("DrinkingAmount", cardScript.DrinkingAmount.ToString());
+        element1.SetAttribute("SmTime", cardScript.smTime.ToString());
+        element1.SetAttribute("SmFailure", cardScript.smFailure);
+        element1.SetAttribute("SmSucces", cardScript.smSucces);
+        element1.SetAttribute("isUploaded", false.ToString().ToLower());
+        element1.SetAttribute("Titel", cardScript.titel);
+        element1.SetAttribute("DetailText", cardScript.detail);
 
-        sectionSupp.AppendChild(stringSupp);
-        sections.AppendChild(sectionSupp);
+        card.AppendChild(element1);
+        root.AppendChild(card);
 
         xmldoc.Save(Application.persistentDataPath + "/saveCardData.xml");
 
 
         //aja dit stuk conterteerd een image dat com niet in een xml bestand kan terwijl hij wel uit een asset kan!!
         Texture2D image  = picture.GetComponent<RawImage>().texture as Texture2D;
-        byte[] tex = image.EncodeToPNG();
-        File.WriteAllBytes(Application.persistentDataPath + "/." + testing + ".png", tex);
+        byte[] bytes = image.EncodeToPNG();
+        File.WriteAllBytes(Application.persistentDataPath + "/." + cardName + ".png", bytes);
 
 
         //deze werkt
@@ -123,15 +123,15 @@ public class OnlineUtility : MonoBehaviour
         {
             foreach (XmlNode child in node.ChildNodes)
             {
-                XmlElement stringSupp2 = xmldoc2.CreateElement("string");
-                stringSupp2.SetAttribute("name", "CC" + cccount + "Head");
-                stringSupp2.InnerText = HeaderText.text;
-                child.AppendChild(stringSupp2);
+                XmlElement element2 = xmldoc2.CreateElement("string");
+                element2.SetAttribute("name", "CC" + cccount + "Head");
+                element2.InnerText = HeaderText.text;
+                child.AppendChild(element2);
 
-                XmlElement stringSupp3 = xmldoc2.CreateElement("string");
-                stringSupp3.SetAttribute("name", "CC" + cccount);
-                stringSupp3.InnerText = BodyText.text;
-                child.AppendChild(stringSupp3);
+                XmlElement element3 = xmldoc2.CreateElement("string");
+                element3.SetAttribute("name", "CC" + cccount);
+                element3.InnerText = BodyText.text;
+                child.AppendChild(element3);
 
             }
         }

@@ -16,7 +16,7 @@ public class ProgresButtonScript : MonoBehaviour {
         });
         // Runs on Start, so the most recently started button ends up highlighted until one is
         // clicked.
-        isactivated();
+        highlight();
     }
 
     void TaskOnClick(int playernumber)
@@ -37,7 +37,7 @@ public class ProgresButtonScript : MonoBehaviour {
         // Shows desired player from the Main Menu 
         ToBeShownPlayer.SetActive(true);
 
-        isactivated();
+        highlight();
 
 
     }
@@ -46,7 +46,7 @@ public class ProgresButtonScript : MonoBehaviour {
     /// Resets every sibling button to inactive black, then marks this one active with the highlight
     /// colour, so exactly one button is highlighted.
     /// </summary>
-    void isactivated()
+    void highlight()
     {
         foreach (Transform child in GameObject.Find("progressionbar").transform)
         {
@@ -57,8 +57,8 @@ public class ProgresButtonScript : MonoBehaviour {
         this.gameObject.GetComponent<Image>().color = new Color32(127, 62, 62, 225);
     }
 
-    public void setIsActive(bool settrue)
+    public void setIsActive(bool active)
     {
-        isactive = settrue;
+        isactive = active;
     }
 }

@@ -167,8 +167,8 @@ public class menuscript : MonoBehaviour {
         DeckEditor.SetActive(true);
         // Must come after SetActive(true), because GameObject.Find does not return inactive
         // objects.
-        GameObject tempMc = GameObject.Find("DeckEditor");
-        CardEditor cardEditor = tempMc.GetComponent<CardEditor>();
+        GameObject deckEditor = GameObject.Find("DeckEditor");
+        CardEditor cardEditor = deckEditor.GetComponent<CardEditor>();
         cardEditor.LoadAllCustomCards();
         rescaleViewPort();
         
@@ -180,13 +180,13 @@ public class menuscript : MonoBehaviour {
     }
 
     /// <summary>
-    /// Lays out three items per row, each row as tall as the viewport ("width" holds the rect
-    /// height). kids/3 is integer division, so the remainder check adds the partial row. Example: 7
+    /// Lays out three items per row, each row as tall as the viewport. kids/3 is integer
+    /// division, so the remainder check adds the partial row. Example: 7
     /// children give 2 full rows plus 1 partial, so the height is 3 × viewport height.
     /// </summary>
     public void rescaleViewPort()
     {
-        float width = rt.rect.height;
+        float height = rt.rect.height;
         int kids = 0;
         kids = rt.childCount;
         int n = (int)Math.Ceiling((double)(kids / 3));
@@ -195,7 +195,7 @@ public class menuscript : MonoBehaviour {
         {
             n++;
         }
-        rt.sizeDelta = new Vector2(rt.rect.width, width * n);
+        rt.sizeDelta = new Vector2(rt.rect.width, height * n);
 
     }
 

@@ -7,13 +7,13 @@ using UnityEngine.UI;
 /// </summary>
 public class notificationtext : MonoBehaviour {
     private RectTransform canvas;
-    private RectTransform button;
+    private RectTransform textRect;
     private Vector3 startingPosition;
     public float speed;
 
     void Start() {
         
-        button = gameObject.GetComponent<RectTransform>();
+        textRect = gameObject.GetComponent<RectTransform>();
         canvas = GameObject.Find("GameCanvas").GetComponent<RectTransform>();
 
 
@@ -29,7 +29,7 @@ public class notificationtext : MonoBehaviour {
         
         // Speed is per frame, not scaled by time, so the scroll rate follows the frame rate.
         this.transform.Translate(speed, 0, 0);
-        if (button.position.x < canvas.rect.left - 40) {
+        if (textRect.position.x < canvas.rect.left - 40) {
             resetposition();
         }
       

@@ -62,28 +62,28 @@ public class playerselectionscriptv2 : MonoBehaviour {
 	{
         // The activity indicator started here is not stopped in this method.
         Handheld.StartActivityIndicator();
-		foreach(GameObject MP in MenuList)
+		foreach(GameObject menuPlayer in MenuList)
 		{
-			GameObject New = (GameObject)Instantiate(playerPanelInGame);
-			New.transform.SetParent (playerPanelInGamePlaceHolder.transform, false);
+			GameObject inGamePanel = (GameObject)Instantiate(playerPanelInGame);
+			inGamePanel.transform.SetParent (playerPanelInGamePlaceHolder.transform, false);
 
-			string playernametemp = MP.GetComponent<MenuPlayerScript>().playersNameTextField.text;
+			string playernametemp = menuPlayer.GetComponent<MenuPlayerScript>().playersNameTextField.text;
 			// Non-numeric text counts as 0, the default age that AddDrinkerButton gives an empty one.
 			int ageTemp;
-			int.TryParse(MP.GetComponent<MenuPlayerScript>().ageField.text, out ageTemp);
-			bool femaleTemp = MP.GetComponent<MenuPlayerScript>().isfemale;
+			int.TryParse(menuPlayer.GetComponent<MenuPlayerScript>().ageField.text, out ageTemp);
+			bool femaleTemp = menuPlayer.GetComponent<MenuPlayerScript>().isfemale;
 
 			// Players without a photo get the texture of the "zwervercrust" object, which must
 			// exist and be active.
-			if (MP.GetComponent<MenuPlayerScript>().playerPhoto.texture == null) {
-				New.GetComponent<Player>().playerPhoto.texture = GameObject.Find ("zwervercrust").GetComponent<RawImage> ().texture;
+			if (menuPlayer.GetComponent<MenuPlayerScript>().playerPhoto.texture == null) {
+				inGamePanel.GetComponent<Player>().playerPhoto.texture = GameObject.Find ("zwervercrust").GetComponent<RawImage> ().texture;
 			} else {
-				New.GetComponent<Player>().playerPhoto.texture = MP.GetComponent<MenuPlayerScript>().playerPhoto.texture;
+				inGamePanel.GetComponent<Player>().playerPhoto.texture = menuPlayer.GetComponent<MenuPlayerScript>().playerPhoto.texture;
 			}
 
-			New.GetComponent<Player>().playerName = playernametemp;
-			New.GetComponent<Player>().age = ageTemp;
-			New.GetComponent<Player>().female = femaleTemp;
+			inGamePanel.GetComponent<Player>().playerName = playernametemp;
+			inGamePanel.GetComponent<Player>().age = ageTemp;
+			inGamePanel.GetComponent<Player>().female = femaleTemp;
 		}
 
 		Playeramount = MenuList.Count;
