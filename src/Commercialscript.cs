@@ -49,7 +49,7 @@ public class Commercialscript : MonoBehaviour {
     public void ShowAd(string zone = "")
     {
         ShowOptions options = new ShowOptions();
-        options.resultCallback = AdCallbackhanler;
+        options.resultCallback = AdCallbackHandler;
 
         if (Advertisement.IsReady(zone))
         {
@@ -60,7 +60,7 @@ public class Commercialscript : MonoBehaviour {
     /// <summary>
     /// Only a finished ad counts; skipped or failed ads leave the counter unchanged.
     /// </summary>
-    void AdCallbackhanler(ShowResult result)
+    void AdCallbackHandler(ShowResult result)
     {
         switch (result)
         {

@@ -300,7 +300,7 @@ public class GameController : MonoBehaviour
                 GameObject.Find("functiontext").GetComponent<notificationtext>().resetposition();
 
             string sm_type = selectedCard.GetComponent<CardScript>().Type;
-            string sm_sucses = selectedCard.GetComponent<CardScript>().smSucces;
+            string sm_succes = selectedCard.GetComponent<CardScript>().smSucces;
             string sm_failure = selectedCard.GetComponent<CardScript>().smFailure;
             float t = selectedCard.GetComponent<CardScript>().smTime;
 
@@ -367,7 +367,7 @@ public class GameController : MonoBehaviour
                     // Takes the text as displayed, so the override or localized body is what
                     // becomes the objective.
                     secretMission.Objective = cardBodyText.text;
-                        secretMission.succesMessage = sm_sucses;
+                        secretMission.succesMessage = sm_succes;
                         secretMission.failuremessage = sm_failure;
                         secretMission.time = t;
                     playerPanels[playerturn].GetComponent<Player>().smList.Add(secretMission);

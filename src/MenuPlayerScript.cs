@@ -9,7 +9,7 @@ public class MenuPlayerScript : MonoBehaviour {
 
 	public int playerID;
 	public static int MenuNumber;
-	bool skipvalitaion;
+	bool skipValidation;
 
 	public RawImage playerPhoto;
 	public Image playerPhotoIcon;
@@ -56,14 +56,14 @@ public class MenuPlayerScript : MonoBehaviour {
 
 		// validate() returns true when the name is missing (and shows the error), so true means
 		// stop.
-		if(skipvalitaion != true && validate())
+		if(skipValidation != true && validate())
 		{
 				return;
 		}
 
 		// On the level-select path, an empty name skips adding this panel quietly, without an
 		// error popup.
-		if(skipvalitaion && playersNameTextField.text.Equals(string.Empty))
+		if(skipValidation && playersNameTextField.text.Equals(string.Empty))
 		{
 			return;
 		}
@@ -82,9 +82,9 @@ public class MenuPlayerScript : MonoBehaviour {
 		}
 		GameObject.Find ("menucontroller").GetComponent<playerselectionscriptv2> ().addMenuItemsTolist (this.gameObject);
 		AddButton.SetActive (false);
-		GameObject newPannel =Instantiate<GameObject>(playerpanelPrefab);
-		newPannel.transform.SetParent (GameObject.Find ("Canvas").transform, false);
-		newPannel.transform.SetAsFirstSibling ();
+		GameObject newPanel =Instantiate<GameObject>(playerpanelPrefab);
+		newPanel.transform.SetParent (GameObject.Find ("Canvas").transform, false);
+		newPanel.transform.SetAsFirstSibling ();
 		this.gameObject.SetActive (false);
 	}
 
@@ -132,7 +132,7 @@ public class MenuPlayerScript : MonoBehaviour {
 	public void OpenLevelSelectPanel()
 	{
 		// Stays true for this panel from now on, so later adds skip the popup too.
-		skipvalitaion = true;
+		skipValidation = true;
 		AddDrinkerButton();
 		GameObject[] menuplayers = GameObject.FindGameObjectsWithTag ("MainMenuPlayer");
 
@@ -147,11 +147,11 @@ public class MenuPlayerScript : MonoBehaviour {
 			
 			levelSelectionPanel.gameObject.SetActive (true);
 		}else {
-			GameObject newPannel =Instantiate<GameObject>(LevelSelectPanelPrefab);
+			GameObject newPanel =Instantiate<GameObject>(LevelSelectPanelPrefab);
 			// Named so the Find above matches it next time.
-			newPannel.name = "levelSelectionPanel";
-			newPannel.transform.SetParent (GameObject.Find ("Canvas").transform, false);
-			newPannel.transform.SetAsFirstSibling ();
+			newPanel.name = "levelSelectionPanel";
+			newPanel.transform.SetParent (GameObject.Find ("Canvas").transform, false);
+			newPanel.transform.SetAsFirstSibling ();
 		}
 	}
 }

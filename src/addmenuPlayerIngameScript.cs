@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class addmenuPlayerIngameScript : MonoBehaviour {
     public int playerID;
     public static int MenuNumber;
-    bool skipvalitaion;
+    bool skipValidation;
 
     public RawImage playerPhoto;
     public Image playerPhotoIcon;
@@ -30,11 +30,11 @@ public class addmenuPlayerIngameScript : MonoBehaviour {
     public void AddDrinkerButton()
     {       
         //Validation
-        if(!skipvalitaion && validate())
+        if(!skipValidation && validate())
         {
             return;//validation failed show error
         }
-        if (skipvalitaion && playersNameTextField.text.Equals(string.Empty))
+        if (skipValidation && playersNameTextField.text.Equals(string.Empty))
         {
             return;//validation failed
         }
