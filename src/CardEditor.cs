@@ -828,8 +828,7 @@ public class CardEditor : MonoBehaviour
                                         tempGameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("Green");
                                         break;
                                     case 2:
-                                        Sprite s2 = Resources.Load<Sprite>("Blue");
-                                        tempGameObject.GetComponent<Image>().sprite = s2;
+                                        tempGameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("Blue");
                                         break;
                                     case 3:
                                         tempGameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("Yellow");
@@ -869,24 +868,23 @@ public class CardEditor : MonoBehaviour
                             else if (child.name == "IconPanel")
                             {
                                 child.GetComponent<Image>().sprite = null;
-                                string tempIcon = icon;
-                                if (tempIcon.Equals("Give Away"))
+                                if (icon.Equals("Give Away"))
                                 {
                                     child.gameObject.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("give away");
                                 }
-                                else if (tempIcon.Equals("Action"))
+                                else if (icon.Equals("Action"))
                                 {
                                     child.gameObject.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("action");
                                 }
-                                else if (tempIcon.Equals("Status"))
+                                else if (icon.Equals("Status"))
                                 {
                                     child.gameObject.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("status");
                                 }
-                                else if (tempIcon.Equals("Minigame"))
+                                else if (icon.Equals("Minigame"))
                                 {
                                     child.gameObject.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("group");
                                 }
-                                else if (tempIcon.Equals("Secret_Mission"))
+                                else if (icon.Equals("Secret_Mission"))
                                 {
                                     child.gameObject.GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>("Secret_Mission");
                                 }

@@ -292,7 +292,6 @@ public class GameController : MonoBehaviour
 
             explanation = selectedCard.GetComponent<CardScript>().cardexplanation;
             string cardtext = selectedCard.GetComponent<CardScript>().showertext;
-            int drinkresult = selectedCard.GetComponent<CardScript>().DrinkingAmount;
             showerUItext.text = cardtext;
 
                 // Restarts the scrolling notification so the new showertext is seen from its
@@ -346,8 +345,6 @@ public class GameController : MonoBehaviour
             {
                 iconImage.sprite = Resources.Load<Sprite>("Secret_Mission");
             }
-            int statusround = selectedCard.GetComponent<CardScript>().LastRounds;
-            statusround = statusround+ roundcounter;
                 // playerturn still points at the drawing player here, because it is incremented
                 // only at the end.
                 if (sm_type=="Status") {
@@ -489,7 +486,7 @@ public class GameController : MonoBehaviour
 
             // GetComponentInChildren also checks the object itself, so child2 can be the same
             // RawImage as child1.
-            Component child1 = ((RawImage)camerabutton.GetComponentInChildren(typeof(RawImage)));
+            Component child1 = camerabutton.GetComponentInChildren(typeof(RawImage));
             Component child2 = child1.GetComponentInChildren(typeof(RawImage));
             child2.GetComponent<RawImage>().texture = result.Image;
         } else {
@@ -507,9 +504,8 @@ public class GameController : MonoBehaviour
         string newplayername;
         int age;
         bool isfemale;
-        RawImage playerphoto = null;
 
-        newplayername = panel.GetComponent<addmenuPlayerIngameScript>().playersNameTextField.text; ;
+        newplayername = panel.GetComponent<addmenuPlayerIngameScript>().playersNameTextField.text;
         // A non-numeric age counts as 0, the default age.
         int.TryParse(panel.GetComponent<addmenuPlayerIngameScript>().ageField.text, out age);
         isfemale = panel.GetComponent<addmenuPlayerIngameScript>().isfemale;
@@ -526,7 +522,6 @@ public class GameController : MonoBehaviour
             newplayer.GetComponent<Player>().playerPhoto.texture = texture;
            
         }
-        playerphoto = panel.GetComponent<addmenuPlayerIngameScript>().playerPhoto;
 
         newplayer.GetComponent<Player>().playerName = newplayername;
         newplayer.GetComponent<Player>().age = age;

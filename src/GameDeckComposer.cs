@@ -48,7 +48,6 @@ public class GameDeckComposer : MonoBehaviour
 
             foreach (GameObject card in cards) {
 
-                CardScript cardData = card.GetComponent<CardScript>();
                 cardlist.Add(card);
             }
     }
@@ -195,7 +194,7 @@ public class GameDeckComposer : MonoBehaviour
                     string path2 = Application.persistentDataPath + "/." + picturenumber + ".png";
                     if (File.Exists(path2)) {
                         
-                        var bytes = File.ReadAllBytes(Application.persistentDataPath + "/." + picturenumber + ".png");
+                        var bytes = File.ReadAllBytes(path2);
                         // LoadImage resizes this 1x1 texture to the decoded image's size.
                         Texture2D texture = new Texture2D(1, 1);
                         texture.LoadImage(bytes);

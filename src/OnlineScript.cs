@@ -133,8 +133,7 @@ public class OnlineScript : MonoBehaviour
 		//hier zet hij de text on is shower
 		CardScript cardscript = currentCard.GetComponent<CardScript> ();
 
-		string now = GetDataValue (Cards [counter], "level:");
-		cardscript.CardLevel =  System.Convert.ToInt32 (now);
+		cardscript.CardLevel =  System.Convert.ToInt32 (GetDataValue (Cards [counter], "level:"));
 		cardscript.Type = GetDataValue (Cards [counter],"icon:");
 		cardscript.smTime = System.Convert.ToInt32 (GetDataValue (Cards [counter],"smTime:"));
 		cardscript.smSucces = GetDataValue (Cards [counter],"smSucces:");
@@ -160,8 +159,7 @@ public class OnlineScript : MonoBehaviour
 
 				case 2:
 
-			 			Sprite sprite = Resources.Load<Sprite>("Blue");
-						backgroundIcon.GetComponent<Image>().sprite = sprite;
+						backgroundIcon.GetComponent<Image>().sprite = Resources.Load<Sprite>("Blue");
 						Debug.Log ("WERKT NIET");
 
 

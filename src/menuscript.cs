@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using System;
 
 /// <summary>
 /// Main menu controller. activatePanelName tracks the open panel so the Android back key can close
@@ -187,9 +186,8 @@ public class menuscript : MonoBehaviour {
     public void rescaleViewPort()
     {
         float height = rt.rect.height;
-        int kids = 0;
-        kids = rt.childCount;
-        int n = (int)Math.Ceiling((double)(kids / 3));
+        int kids = rt.childCount;
+        int n = kids / 3;
         int div = kids % 3;
         if (div > 0)
         {

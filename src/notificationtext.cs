@@ -21,7 +21,7 @@ public class notificationtext : MonoBehaviour {
     }
 
     public void resetposition() {
-        transform.position = new Vector3(startingPosition.x, startingPosition.y, startingPosition.z);
+        transform.position = startingPosition;
     }
 
     // Update is called once per frame

@@ -64,7 +64,7 @@ public class playerselectionscriptv2 : MonoBehaviour {
         Handheld.StartActivityIndicator();
 		foreach(GameObject menuPlayer in MenuList)
 		{
-			GameObject inGamePanel = (GameObject)Instantiate(playerPanelInGame);
+			GameObject inGamePanel = Instantiate(playerPanelInGame);
 			inGamePanel.transform.SetParent (playerPanelInGamePlaceHolder.transform, false);
 
 			string playernametemp = menuPlayer.GetComponent<MenuPlayerScript>().playersNameTextField.text;
